@@ -103,7 +103,7 @@ public class BoatComponent : MonoBehaviour
         {
             float k = turnSpeed / angleD;
 
-            direction = Vector2.Lerp(direction, details.Direction, k).normalized;
+            direction = Vector2.Lerp(direction, details.Direction.normalized, k).normalized;
         }
 
         MyPosition = MyPosition + direction.normalized * speed;
@@ -301,7 +301,7 @@ public class BoatComponent : MonoBehaviour
             {
                 foundObstacle = true;
                 minDist = dist;
-                dirVec = t.position - MyPosition;
+                dirVec = (Vector2)t.position - MyPosition;
             }
         }
 
