@@ -162,12 +162,12 @@ namespace UnityEngine
 
         public static implicit operator bool(Object o) => o != null;
 
-        // Copies the object with its children and components into the scene; references inside the copied
+        // Copies a GameObject with its children and components into the scene; references inside the copied
         // hierarchy point at the copies.
         public static T Instantiate<T>(T original) where T : Object
         {
             var copies = new Dictionary<Object, Object>();
-            GameObject source = original as GameObject ?? ((Component)(Object)original).gameObject;
+            var source = (GameObject)(Object)original;
             Copy(source, null, copies).transform.localPosition = source.transform.position;
             foreach (Object copy in copies.Values)
             {
