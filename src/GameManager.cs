@@ -67,6 +67,7 @@ public class GameManager : MonoBehaviour {
                     Debug.Log("GameManager: PLAY_WAVE");
                     gameState = GameState.PLAY_WAVE;
                     timer = playWaveTime;
+                    boatSpawnTimer = 0f;
                 }
                 break;
             case GameState.PLAY_WAVE:

@@ -139,7 +139,9 @@ public class GameTests
         Run(0.9f);
         Assert.Contains("StartGame", log.ToString());
         Assert.DoesNotContain("PLAY_WAVE", log.ToString());
-        Run(2.2f);
+        Run(0.2f);
+        Assert.Single(log.ToString().Split("Foghorn").Skip(1));
+        Run(2);
         string output = log.ToString();
         Assert.True(output.IndexOf("PLAY_WAVE") < output.IndexOf("Foghorn") && output.IndexOf("Foghorn") < output.IndexOf("Thunder"));
 
