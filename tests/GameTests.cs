@@ -140,7 +140,7 @@ public class GameTests
         Assert.Contains("StartGame", log.ToString());
         Assert.DoesNotContain("PLAY_WAVE", log.ToString());
         Run(0.2f);
-        Assert.Single(log.ToString().Split("Foghorn").Skip(1));
+        Assert.Single(game.transform.Cast<Transform>());
         Run(2);
         string output = log.ToString();
         Assert.True(output.IndexOf("PLAY_WAVE") < output.IndexOf("Foghorn") && output.IndexOf("Foghorn") < output.IndexOf("Thunder"));
