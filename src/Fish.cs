@@ -37,7 +37,7 @@ public class Fish : MonoBehaviour
             Vector3 lastFramePosition = transform.position;
             transform.position = basePosition + new Vector3(Mathf.Cos(rotation * 0.5f) * 4f, Mathf.Sin(rotation * 0.9f) * 2f, 0);
             Vector3 delta = transform.position - lastFramePosition;
-            transform.rotation = Quaternion.Euler(new Vector3(0, 0, Mathf.Atan2(delta.y, delta.x) * 57.29578f - 90f));
+            transform.rotation = Quaternion.Euler(new Vector3(0, 0, Mathf.Atan2(delta.y, delta.x) * Mathf.Rad2Deg - 90f));
         }
 
         if (alphaRate > 0)

@@ -23,7 +23,7 @@ public class Target : MonoBehaviour
         newColor.a = alpha;
         Renderer.color = newColor;
 
-        transform.rotation = Quaternion.Euler(new Vector3(0, 0, Mathf.Atan2(direction.y, direction.x) * 57.29578f));
+        transform.rotation = Quaternion.Euler(new Vector3(0, 0, Mathf.Atan2(direction.y, direction.x) * Mathf.Rad2Deg));
         transform.localScale = new Vector3(highlightRadius, 2 * highlightRadius * Mathf.Tan(innerAngleRad / 2), 1);
     }
 }
