@@ -22,9 +22,7 @@ public class ButtonScript : MonoBehaviour
         float maxX = pos.x + HW;
         float minY = pos.y - HH;
         float maxY = pos.y + HH;
-        bool Result = minX < mp.x && mp.x < maxX && minY < mp.y && mp.y < maxY;
-
-        return Result;
+        return minX < mp.x && mp.x < maxX && minY < mp.y && mp.y < maxY;
 
     }
     // Update is called once per frame
